@@ -116,6 +116,7 @@ public class player : MonoBehaviour {
 			string placementId = "YOUR_INTERSTITIAL_PLACEMENT_ID"; // replace with your placementId
             this.interstitialAd = new InterstitialAd(placementId);
            this.interstitialAd.Register(this.gameObject);
+           this.interstitialAd.InterstitialAdDidLoad = delegate { this.isLoaded = true; };
            this.interstitialAd.LoadAd();
 	}
 	public void ShowInterstitial()
@@ -531,7 +532,7 @@ public class player : MonoBehaviour {
 		case 1:
 			//set shuriken
 			powerMat.mainTexture =shuriken;
-			powerUIbackGroundMaterial.SetColor("_TintColor",powerColor[2]);
+			powerUIbackGroundMaterial.SetColor("_TintColor",powerColor[1]);
 			break;
 		case 2:
 			//set squaril
