@@ -130,6 +130,13 @@ public class player : MonoBehaviour {
         	this.isLoaded = false;
 		}
     }
+
+	void OnDestroy()
+	{
+		// Each run creates its own interstitial, so release it with the level.
+		if (this.interstitialAd != null)
+			this.interstitialAd.Dispose();
+	}
 	
 	
 	
