@@ -32,9 +32,8 @@ public class gameEndMenu : MonoBehaviour {
 	}
 	public void LoadInterstitial() {
 
-		InterstitialAd a2 = new InterstitialAd ("YOUR_PLACEMENT_ID");
-		this.interstitialAd = a2;
-		interstitialAd.Register (base.gameObject);
+		this.interstitialAd = new InterstitialAd ("YOUR_PLACEMENT_ID");
+		interstitialAd.Register (this.gameObject);
 		interstitialAd.InterstitialAdDidLoad = delegate {
 
 			Debug.Log ("Interstitial ad loaded.");
@@ -47,14 +46,14 @@ public class gameEndMenu : MonoBehaviour {
 
 		};
 	
-		a2.InterstitialAdDidFailWithError = delegate(String error) {
+		interstitialAd.InterstitialAdDidFailWithError = delegate(String error) {
 			Debug.Log ("Interstitial ad failed to load with error: " + error);
 			
 		};
-		a2.InterstitialAdWillLogImpression = delegate {
+		interstitialAd.InterstitialAdWillLogImpression = delegate {
 			Debug.Log ("Interstitial ad logged impression.");
 		};
-		a2.InterstitialAdDidClick = delegate {
+		interstitialAd.InterstitialAdDidClick = delegate {
 			Debug.Log ("Interstitial ad clicked.");
 		};
 
