@@ -108,7 +108,7 @@ public class highScores : MonoBehaviour
 				if(highScoresString.Length < 50)
 				{
 						StartCoroutine ("GetScores");
-						GUI.Label (new Rect ((new Rect (Screen.width/28, 30 * i, Screen.width / 2, 30))),"Rantre non ou epi voye pwenw nan ale...");
+						GUI.Label (new Rect (Screen.width/28, 30 * i, Screen.width / 2, 30),"Rantre non ou epi voye pwenw nan ale...");
 				}
 				
 	
@@ -122,9 +122,9 @@ public class highScores : MonoBehaviour
 				continue;
 						
 			// Rows are 30 px apart inside the scroll view, so the fourth entry sits at y = 90.
-			GUI.Label (new Rect ( namesSpace,30 * i, Screen.width/2, 30), string.Empty + segments[0]);
+			GUI.Label (new Rect ( namesSpace,30 * i, Screen.width/2, 30), segments[0]);
 
-			GUI.Label (new Rect ( Screen.width / scoreSpace,30 * i, Screen.width/2, 30), string.Empty + segments[1]);	
+			GUI.Label (new Rect ( Screen.width / scoreSpace,30 * i, Screen.width/2, 30), segments[1]);	
 			
 			i++;
         }
