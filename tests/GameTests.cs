@@ -11,7 +11,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test drives the example host with the commands a user types.
-public class JobTests {
+public class GameTests {
 	static int boardPort;
 	StringWriter log;
 
